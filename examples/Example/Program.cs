@@ -14,7 +14,8 @@ namespace Example {
         private static void Main(string[] args) {
             ServiceLog.Init();
             ServiceLog.Info("Example started");
-            Console.WriteLine("ServiceLog.Info: written, Warn again: " + ServiceLog.Warn("Example warning") + ", " + ServiceLog.Warn("Example warning"));
+            Console.WriteLine("ServiceLog.Info: written");
+            Console.WriteLine("ServiceLog.Warn: " + ServiceLog.Warn("Example warning") + ", its repeat: " + ServiceLog.Warn("Example warning"));
 
             BrowserEmulation.SetEmulation();
             Console.WriteLine("BrowserEmulation.SetEmulation: done");
