@@ -12,11 +12,10 @@ namespace DynDNSService.Library.Helpers {
     public sealed class ClientLog : Log {
 
         /// <summary>
-        /// Acts as a lock. It starts signalled, each call waits and resets it, and the finally
-        /// block sets it again. Two threads woken together can both pass, because WaitOne and Reset
-        /// are separate steps.
+        /// Acts as a lock. It starts signalled, WaitOne lets one thread through and resets it, and
+        /// the finally block sets it again.
         /// </summary>
-        private static ManualResetEvent doLog = new ManualResetEvent(true);
+        private static AutoResetEvent doLog = new AutoResetEvent(true);
         /// <summary>
         /// Keeps only the last two client messages, enough to spot an immediate repeat.
         /// </summary>
@@ -47,7 +46,7 @@ namespace DynDNSService.Library.Helpers {
                     Log.Source = Constants.LOGSOURCE_CLIENT;
                     Log.Info(message);
                     if (!string.IsNullOrEmpty(moredetails)) {
-                        Log.AuditInfo(message);
+                        Log.AuditInfo(moredetails);
                     }
                     Log.Source = oldsource;
                 }
@@ -68,7 +67,7 @@ namespace DynDNSService.Library.Helpers {
                     Log.Source = Constants.LOGSOURCE_CLIENT;
                     Log.Warn(message);
                     if (!string.IsNullOrEmpty(moredetails)) {
-                        Log.AuditWarn(message);
+                        Log.AuditWarn(moredetails);
                     }
                     Log.Source = oldsource;
                     return true;
@@ -191,13 +190,11 @@ namespace DynDNSService.Library.Helpers {
         }
 
         /// <summary>
-        /// The first call for a provider only creates its queue, so that message is never stored
-        /// for comparison.
+        /// The first call for a provider creates its queue; every message is stored for comparison.
         /// </summary>
         private static bool IsProviderDouble(string providername, string message) {
             if (!lastprovidermessages.ContainsKey(providername)) {
                 lastprovidermessages.Add(providername, new FixedSizedQueue<string>(2));
-                return false;
             }
             lastprovidermessages[providername].Enqueue(message);
             if (lastprovidermessages[providername].Count < 2)

@@ -23,7 +23,7 @@ namespace DynDNSService.Library.Registration
 
         public override string Message
         {
-            get { return String.Format(Properties.Strings.RegExceptionErrorCode, this.errorcode); }
+            get { return String.Format(Properties.Strings.RegExceptionErrorCode, base.Message, this.errorcode); }
         }
 
         [SecurityPermission(SecurityAction.Demand, SerializationFormatter = true)]

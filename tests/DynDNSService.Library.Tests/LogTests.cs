@@ -22,17 +22,31 @@ namespace DynDNSService.Library.Tests {
             Assert.Equal(type, entry.EntryType);
         }
 
+        private static string Audited(Action log) {
+            StringWriter writer = new StringWriter();
+            TextWriterTraceListener listener = new TextWriterTraceListener(writer);
+            Trace.Listeners.Add(listener);
+            try {
+                log();
+                listener.Flush();
+            } finally {
+                Trace.Listeners.Remove(listener);
+            }
+            return writer.ToString();
+        }
+
         [Fact]
         public void ServiceLogWritesUnderItsSourceAndDropsAnImmediateRepeat() {
             string text = Guid.NewGuid().ToString();
             ServiceLog.Init();
-            ServiceLog.Info(text + "i");
-            Assert.True(ServiceLog.Warn(text + "w"));
+            Assert.Contains(text + "di", Audited(() => ServiceLog.Info(text + "i", text + "di")));
+            Assert.Contains(text + "dw", Audited(() => Assert.True(ServiceLog.Warn(text + "w", text + "dw"))));
             Assert.False(ServiceLog.Warn(text + "w"));
             ServiceLog.Error(text + "e");
             ServiceLog.Error(new Exception("outer", new Exception(text + "x")));
             Assert.False(ServiceLog.ProviderInfo(text + "p", ""));
             Assert.True(ServiceLog.ProviderError(text + "p", "Provider " + text));
+            Assert.False(ServiceLog.ProviderError(text + "p", "Provider " + text));
 
             AssertLogged(text + "i", "DynDNS Service 2", EventLogEntryType.Information);
             AssertLogged(text + "w", "DynDNS Service 2", EventLogEntryType.Warning);
@@ -47,10 +61,11 @@ namespace DynDNSService.Library.Tests {
             ServiceLog.Init();
             ServiceLog.Info(text);
             ClientLog.Init();
-            ClientLog.Info(text);
-            Assert.True(ClientLog.Warn(text + "w"));
+            Assert.Contains(text + "di", Audited(() => ClientLog.Info(text, text + "di")));
+            Assert.Contains(text + "dw", Audited(() => Assert.True(ClientLog.Warn(text + "w", text + "dw"))));
             Assert.False(ClientLog.Warn(text + "w"));
             Assert.True(ClientLog.ProviderInfo(text + "p", "Provider " + text));
+            Assert.False(ClientLog.ProviderInfo(text + "p", "Provider " + text));
 
             Assert.Equal(new[] { "DynDNS Service 2", "DynDNS Client 2" }, Entries(text).Select(entry => entry.Source));
             AssertLogged(text + "w", "DynDNS Client 2", EventLogEntryType.Warning);

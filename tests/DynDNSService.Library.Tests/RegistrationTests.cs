@@ -23,6 +23,7 @@ namespace DynDNSService.Library.Tests {
             manager.SaveSingleKey(null);
             RegException ex = Assert.Throws<RegException>(() => manager.SaveSingleKey(new SecureString { String = "ABC" }));
             Assert.Equal(1040, ex.ErrorCode);
+            Assert.Equal("Invalid setup, please restart the service. error code '1040'", ex.Message);
             Assert.Null(Registry.LocalMachine.OpenSubKey(Constants.RegAppHome));
         }
     }
