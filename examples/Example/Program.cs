@@ -32,7 +32,7 @@ namespace Example {
 
             try {
                 manager.SaveSingleKey(args.Length > 0 ? new SecureString { String = args[0] } : null);
-                Console.WriteLine("SaveSingleKey: saved");
+                Console.WriteLine("SaveSingleKey: returned");
             } catch (RegException ex) {
                 Console.WriteLine("SaveSingleKey: RegException " + ex.ErrorCode + ": " + ex.Message);
             }
