@@ -7,7 +7,7 @@ namespace DynDNSService.Library.Helpers {
     /// failures in a row, or on recovery.
     /// </summary>
     public sealed class FaultCounter<TStatus> {
-        private int faultcounter;
+        private int? faultcounter;
         private List<TStatus> success;
         private List<TStatus> locked;
 
@@ -19,9 +19,12 @@ namespace DynDNSService.Library.Helpers {
         /// <summary>
         /// For example, with tolerance 3 and the count at 3, the third failure takes it to 0 and
         /// returns true. The next success sees 0 or less, resets the count to 3 and returns true.
+        /// A new counter starts at tolerance.
         /// </summary>
         public bool HasToNotify(int tolerance, TStatus status) {
             try {
+                if (this.faultcounter == null)
+                    this.faultcounter = tolerance;
                 if (this.success.Contains(status)) {
                     if (this.faultcounter <= 0) {
                         this.faultcounter = tolerance;

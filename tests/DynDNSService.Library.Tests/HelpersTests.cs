@@ -13,13 +13,13 @@ namespace DynDNSService.Library.Tests {
 
         [Fact]
         public void FaultCounterNotifiesAfterToleranceFailuresAndOnRecovery() {
-            Assert.Equal(new[] { true, false, false, true, false, true, false, false, false },
-                Notify("OK", "FAIL", "FAIL", "FAIL", "FAIL", "OK", "OK", "FAIL", "OK"));
+            Assert.Equal(new[] { false, false, true, false, true, false, false, false },
+                Notify("FAIL", "FAIL", "FAIL", "FAIL", "OK", "OK", "FAIL", "OK"));
         }
 
         [Fact]
         public void FaultCounterHoldsBackALockedStatus() {
-            Assert.Equal(new[] { true, false, false, false, false, true },
+            Assert.Equal(new[] { false, false, false, false, false, true },
                 Notify("OK", "FAIL", "FAIL", "LOCKED", "LOCKED", "FAIL"));
         }
 

@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using DynDNSService.Library.Helpers;
 using Xunit;
 
@@ -53,6 +54,10 @@ namespace DynDNSService.Library.Tests {
             AssertLogged(text + "e", "DynDNS Service 2", EventLogEntryType.Error);
             AssertLogged(text + "x", "DynDNS Service 2", EventLogEntryType.Error);
             AssertLogged(text + "p", "Provider " + text, EventLogEntryType.Error);
+
+            ClientLog.Init();
+            Parallel.For(0, 200, i => ServiceLog.Info(text + i));
+            Assert.Equal("DynDNS Client 2", ServiceLog.Source);
         }
 
         [Fact]
@@ -70,6 +75,10 @@ namespace DynDNSService.Library.Tests {
             Assert.Equal(new[] { "DynDNS Service 2", "DynDNS Client 2" }, Entries(text).Select(entry => entry.Source));
             AssertLogged(text + "w", "DynDNS Client 2", EventLogEntryType.Warning);
             AssertLogged(text + "p", "Provider " + text, EventLogEntryType.Information);
+
+            ServiceLog.Init();
+            Parallel.For(0, 200, i => ClientLog.Info(text + i));
+            Assert.Equal("DynDNS Service 2", ClientLog.Source);
         }
     }
 }
