@@ -74,7 +74,7 @@ namespace DynDNSService.Library.Helpers {
         /// </summary>
         private static BrowserEmulationVersion GetIEVersion() {
             int majorversion = 0;
-            BrowserEmulationVersion thisbev = BrowserEmulationVersion.Default;
+            BrowserEmulationVersion emulationversion = BrowserEmulationVersion.Default;
 
             Registry key = null;
             try {
@@ -103,27 +103,27 @@ namespace DynDNSService.Library.Helpers {
 
             // Uses the IE11 mode rather than Edge mode, and versions above 11 also get it.
             if (majorversion >= 11) {
-                thisbev = BrowserEmulationVersion.Version11;
+                emulationversion = BrowserEmulationVersion.Version11;
             } else {
                 switch (majorversion) {
                     case 10:
-                        thisbev = BrowserEmulationVersion.Version10;
+                        emulationversion = BrowserEmulationVersion.Version10;
                         break;
 
                     case 9:
-                        thisbev = BrowserEmulationVersion.Version9;
+                        emulationversion = BrowserEmulationVersion.Version9;
                         break;
 
                     case 8:
-                        thisbev = BrowserEmulationVersion.Version8;
+                        emulationversion = BrowserEmulationVersion.Version8;
                         break;
 
                     default:
-                        thisbev = BrowserEmulationVersion.Version7;
+                        emulationversion = BrowserEmulationVersion.Version7;
                         break;
                 }
             }
-            return thisbev;
+            return emulationversion;
         }
 
         /// <summary>
@@ -131,11 +131,11 @@ namespace DynDNSService.Library.Helpers {
         /// names, so changing those strings moves the setting.
         /// </summary>
         private static void SetEmulationValues(Registry key, int version) {
-            string embed = Properties.Strings.ServiceName + ".exe";
-            key.SetValue(embed, version, DataType.DWord);
+            string exename = Properties.Strings.ServiceName + ".exe";
+            key.SetValue(exename, version, DataType.DWord);
 
-            embed = Properties.Strings.ClientName + ".exe";
-            key.SetValue(embed, version, DataType.DWord);
+            exename = Properties.Strings.ClientName + ".exe";
+            key.SetValue(exename, version, DataType.DWord);
         }
     }
 }
